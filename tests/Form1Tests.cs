@@ -1,0 +1,255 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace WhatsOnMyServer2.Tests
+{
+    /// <summary>
+    /// Drives the real Form1 as a user would: its controls are reached by reflection, its buttons
+    /// are pressed, and every modal box it opens is answered from a timer, so that none hangs.
+    /// </summary>
+    public class Form1Tests : IDisposable
+    {
+        const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
+        readonly Form1 form = new Form1();
+        readonly string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+        readonly System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
+        readonly List<Form> answered = new List<Form>();
+        readonly List<string> boxes = new List<string>();
+        Action<Form> answer = box => box.Close();
+
+        public Form1Tests()
+        {
+            Directory.CreateDirectory(folder);
+            timer.Interval = 200;
+            timer.Tick += (s, e) =>
+            {
+                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                {
+                    // A box still open after it was answered is closed, so that no test hangs.
+                    if (answered.Contains(box)) { box.Close(); continue; }
+                    answered.Add(box);
+                    FieldInfo text = box.GetType().GetField("msgbox_text", Private);
+                    boxes.Add(text != null ? (string)text.GetValue(box) : box.Text);
+                    answer(box);
+                }
+            };
+            timer.Start();
+            form.Show();
+        }
+
+        public void Dispose()
+        {
+            form.Close();
+            form.Dispose();
+            timer.Dispose();
+            Directory.Delete(folder, true);
+        }
+
+        T Get<T>(string name) { return (T)typeof(Form1).GetField(name, Private).GetValue(form); }
+
+        static object Field(object owner, Type type, string name) { return type.GetField(name, Private).GetValue(owner); }
+
+        void Pump(Func<bool> done, int seconds)
+        {
+            DateTime end = DateTime.Now.AddSeconds(seconds);
+            while (!done() && DateTime.Now < end)
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+        }
+
+        void WaitFor(Func<bool> done)
+        {
+            Pump(done, 30);
+            Assert.True(done(), "timed out");
+        }
+
+        string NewFile(string name)
+        {
+            string path = Path.Combine(folder, name);
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllText(path, "");
+            return path;
+        }
+
+        void Search(string drive, string extensions)
+        {
+            ListBox drives = Get<ListBox>("checkDrives");
+            drives.SetSelected(drives.Items.Add(drive), true);
+            Get<TextBox>("txtExtensions").Text = extensions;
+            Get<Button>("btnRunSearch").PerformClick();
+        }
+
+        void SearchToEnd(string extensions)
+        {
+            Search(folder, extensions);
+            WaitFor(() => boxes.Contains("Search Completed!") && Get<Button>("btnRunSearch").Enabled);
+        }
+
+        IEnumerable<string> Rows()
+        {
+            return Get<DataGridView>("dataGridView1").Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value + " " + r.Cells[1].Value);
+        }
+
+        static void AssertInOrder(string text, params string[] parts)
+        {
+            int[] at = parts.Select(p => text.IndexOf(p)).ToArray();
+            Assert.True(at[0] >= 0 && at.Zip(at.Skip(1), (x, y) => x < y).All(b => b), string.Join(", ", at));
+        }
+
+        [Fact]
+        public void StartListsEveryDriveRoot()
+        {
+            Assert.Equal("What's On My Server?", form.Text);
+            Assert.Equal(DriveInfo.GetDrives().Select(d => d.RootDirectory.ToString()),
+                Get<ListBox>("checkDrives").Items.Cast<object>().Select(i => i.ToString()));
+        }
+
+        [Fact]
+        public void RunSearchCountsEachExtensionAndRecordsEachFile()
+        {
+            string a = NewFile("a.txt"), b = NewFile("sub/b.TXT"), c = NewFile("c.doc");
+            NewFile("d.bin");
+
+            SearchToEnd("*.txt .doc");
+
+            Assert.Equal(new[] { "doc 1", "txt 2" }, Rows().OrderBy(r => r));
+            Assert.Equal(new[] { "doc " + c, "txt " + a, "txt " + b }, Get<FilesRead>("filesRead").Tables["Files"].Rows
+                .Cast<DataRow>().Select(r => r["Extension"] + " " + r["Filename"]).OrderBy(r => r));
+            Assert.Equal("Report Completed", Get<ToolStripStatusLabel>("toolStripStatusLabel1").Text);
+            Assert.True(Get<Button>("btnResults").Enabled && Get<Button>("btnSave").Enabled && !Get<Button>("button1").Enabled);
+        }
+
+        [Fact]
+        public void RunSearchWithoutTypeOrDriveSaysSoAndDoesNotStart()
+        {
+            Button run = Get<Button>("btnRunSearch");
+            run.PerformClick();
+            Get<TextBox>("txtExtensions").Text = "txt";
+            run.PerformClick();
+
+            Assert.StartsWith("You have not selected any file types", boxes[0]);
+            Assert.StartsWith("You have not selected any drives", boxes[1]);
+            Assert.True(run.Enabled && !Get<Button>("button1").Enabled);
+            Assert.Equal("Ready", Get<ToolStripStatusLabel>("toolStripStatusLabel1").Text);
+        }
+
+        [Fact]
+        public void StopSearchEndsTheWalkAndResetsTheButtons()
+        {
+            ToolStripStatusLabel status = Get<ToolStripStatusLabel>("toolStripStatusLabel1");
+            // A walk of "/" never ends by itself: /proc/self/root leads back to it.
+            Search("/", "txt");
+            WaitFor(() => status.Text != "Ready");
+            Get<Button>("button1").PerformClick();
+
+            Assert.Equal(new[] { "Report stopped while in process." }, boxes);
+            Assert.True(Get<Button>("btnRunSearch").Enabled && !Get<Button>("button1").Enabled);
+            Assert.True(Get<Button>("btnSave").Enabled && Get<Button>("btnResults").Enabled);
+            string folderAtStop = status.Text;
+            Pump(() => false, 1);
+            Assert.Equal(folderAtStop, status.Text);
+        }
+
+        [Fact]
+        public void SortByCountIsNumericAndFileTypeIsText()
+        {
+            for (int i = 0; i < 10; i++) NewFile(i + ".a");
+            for (int i = 0; i < 2; i++) NewFile(i + ".b");
+            for (int i = 0; i < 9; i++) NewFile(i + ".c");
+            SearchToEnd("a b c");
+            DataGridView grid = Get<DataGridView>("dataGridView1");
+
+            grid.Sort(grid.Columns[1], ListSortDirection.Ascending);
+            Assert.Equal(new[] { "b 2", "c 9", "a 10" }, Rows());
+            grid.Sort(grid.Columns[1], ListSortDirection.Descending);
+            Assert.Equal(new[] { "a 10", "c 9", "b 2" }, Rows());
+            grid.Sort(grid.Columns[0], ListSortDirection.Descending);
+            Assert.Equal(new[] { "c 9", "b 2", "a 10" }, Rows());
+            grid.Sort(grid.Columns[0], ListSortDirection.Ascending);
+            Assert.Equal(new[] { "a 10", "b 2", "c 9" }, Rows());
+        }
+
+        [Fact]
+        public void ViewDetailedResultsWritesTheReportAndShowsProgress()
+        {
+            string a = NewFile("a.txt"), b = NewFile("b.txt"), c = NewFile("c.doc");
+            SearchToEnd("txt doc");
+            string[] before = Directory.GetFiles(Path.GetTempPath(), "*.htm");
+
+            // Mono refuses to open a document with Process.Start; the report is written before it.
+            Assert.Throws<Win32Exception>(() => Get<Button>("btnResults").PerformClick());
+
+            string report = File.ReadAllText(Directory.GetFiles(Path.GetTempPath(), "*.htm").Except(before).Single());
+            AssertInOrder(report, "<a href = '#doc'>", "<a href = '#txt'>", "<hr>", "<a name = 'doc'>", c, "<a name = 'txt'>", a, b);
+            BuildingReport br = Get<BuildingReport>("br");
+            Assert.Equal(100, ((ProgressBar)Field(br, typeof(BuildingReport), "progressBar1")).Value);
+        }
+
+        [Fact]
+        public void SaveResultsWritesOneLineAGridRow()
+        {
+            NewFile("a.txt");
+            NewFile("b.txt");
+            NewFile("c.doc");
+            SearchToEnd("txt doc");
+            string csv = Path.Combine(folder, "results.csv");
+            answer = box =>
+            {
+                object dialog = Field(box, box.GetType(), "owner");
+                ((ComboBox)Field(dialog, typeof(FileDialog), "fileNameComboBox")).Text = csv;
+                ((Button)Field(dialog, typeof(FileDialog), "openSaveButton")).PerformClick();
+            };
+
+            Get<Button>("btnSave").PerformClick();
+
+            Assert.Equal(new[] { "\"doc\", 1", "\"txt\", 2" }, File.ReadAllLines(csv).OrderBy(l => l));
+        }
+
+        [Fact]
+        public void AboutOpensAndItsOKButtonClosesIt()
+        {
+            Form about = null;
+            answer = box => { about = box; box.Controls.OfType<Button>().Single(b => b.Text == "OK").PerformClick(); };
+            LinkLabel link = Get<LinkLabel>("linkLabel1");
+
+            typeof(LinkLabel).GetMethod("OnLinkClicked", Private).Invoke(link, new object[] { new LinkLabelLinkClickedEventArgs(link.Links[0]) });
+
+            Assert.IsType<About>(about);
+            Assert.Equal(DialogResult.OK, about.DialogResult);
+            string[] texts = about.Controls.Cast<Control>().Select(c => c.Text).ToArray();
+            Assert.Contains("What's On My Server?", texts);
+            Assert.Contains(texts, t => t.Contains(Application.ProductVersion));
+        }
+
+        [Fact]
+        public void SelectedExtensionsTakePresetsInOrderThenTypedWordsAndRepeatsCountTwice()
+        {
+            NewFile("a.txt");
+            SearchToEnd("txt TXT");
+            Assert.Equal(new[] { "txt 2" }, Rows());
+            Assert.Equal(2, Get<FilesRead>("filesRead").Tables["Files"].Rows.Count);
+
+            Get<CheckBox>("checkImages").Checked = true;
+            Get<CheckBox>("checkDocuments").Checked = true;
+            Get<TextBox>("txtExtensions").Text = " *.txt  .doc ";
+            List<string> list = (List<string>)typeof(Form1).GetMethod("BuildSelectedList", Private).Invoke(form, null);
+
+            Assert.Equal("ABW", list[0]);
+            Assert.Equal(list.IndexOf("WRI") + 1, list.IndexOf("ACT"));
+            Assert.DoesNotContain("AIFF", list);
+            Assert.Equal(new[] { "XPM", "", "", "txt", "", "", "doc" }, list.Skip(list.Count - 7));
+        }
+    }
+}
