@@ -135,12 +135,15 @@ namespace WhatsOnMyServer2.Tests
         public void RunSearchWithoutTypeOrDriveSaysSoAndDoesNotStart()
         {
             Button run = Get<Button>("btnRunSearch");
-            run.PerformClick();
+            Search(folder, "");
+            Assert.StartsWith("You have not selected any file types", boxes.Single());
+            Assert.True(run.Enabled);
+
+            Get<ListBox>("checkDrives").ClearSelected();
             Get<TextBox>("txtExtensions").Text = "txt";
             run.PerformClick();
-
-            Assert.StartsWith("You have not selected any file types", boxes[0]);
-            Assert.StartsWith("You have not selected any drives", boxes[1]);
+            Assert.StartsWith("You have not selected any drives", boxes.Last());
+            Assert.Equal(2, boxes.Count);
             Assert.True(run.Enabled && !Get<Button>("button1").Enabled);
             Assert.Equal("Ready", Get<ToolStripStatusLabel>("toolStripStatusLabel1").Text);
         }
@@ -230,7 +233,7 @@ namespace WhatsOnMyServer2.Tests
             Assert.Equal(DialogResult.OK, about.DialogResult);
             string[] texts = about.Controls.Cast<Control>().Select(c => c.Text).ToArray();
             Assert.Contains("What's On My Server?", texts);
-            Assert.Contains(texts, t => t.Contains(Application.ProductVersion));
+            Assert.Contains("Version " + typeof(About).Assembly.GetCustomAttribute<AssemblyInformationalVersionAttribute>().InformationalVersion, texts);
         }
 
         [Fact]
