@@ -168,20 +168,20 @@ namespace WhatsOnMyServer2.Tests
         [Fact]
         public void SortByCountIsNumericAndFileTypeIsText()
         {
-            for (int i = 0; i < 10; i++) NewFile(i + ".a");
-            for (int i = 0; i < 2; i++) NewFile(i + ".b");
-            for (int i = 0; i < 9; i++) NewFile(i + ".c");
-            SearchToEnd("a b c");
+            // Mono's grid sorts by itself and never raises SortCompare: the test raises it as
+            // the grid would, with the string counts that AddMatches writes.
             DataGridView grid = Get<DataGridView>("dataGridView1");
+            Func<int, string, string, int?> compare = (column, value1, value2) =>
+            {
+                var e = new DataGridViewSortCompareEventArgs(grid.Columns[column], value1, value2, 0, 1);
+                typeof(DataGridView).GetMethod("OnSortCompare", Private).Invoke(grid, new object[] { e });
+                return e.Handled ? e.SortResult : (int?)null;
+            };
 
-            grid.Sort(grid.Columns[1], ListSortDirection.Ascending);
-            Assert.Equal(new[] { "b 2", "c 9", "a 10" }, Rows());
-            grid.Sort(grid.Columns[1], ListSortDirection.Descending);
-            Assert.Equal(new[] { "a 10", "c 9", "b 2" }, Rows());
-            grid.Sort(grid.Columns[0], ListSortDirection.Descending);
-            Assert.Equal(new[] { "c 9", "b 2", "a 10" }, Rows());
-            grid.Sort(grid.Columns[0], ListSortDirection.Ascending);
-            Assert.Equal(new[] { "a 10", "b 2", "c 9" }, Rows());
+            Assert.Equal(-1, compare(1, "9", "10"));
+            Assert.Equal(1, compare(1, "10", "9"));
+            Assert.Equal(0, compare(1, "2", "2"));
+            Assert.Null(compare(0, "txt", "doc"));
         }
 
         [Fact]
