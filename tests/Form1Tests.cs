@@ -55,7 +55,7 @@ namespace WhatsOnMyServer2.Tests
             Directory.Delete(folder, true);
         }
 
-        T Get<T>(string name) { return (T)typeof(Form1).GetField(name, Private).GetValue(form); }
+        T Get<T>(string name) { return (T)Field(form, typeof(Form1), name); }
 
         static object Field(object owner, Type type, string name) { return type.GetField(name, Private).GetValue(owner); }
 
