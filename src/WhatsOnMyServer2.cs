@@ -30,6 +30,7 @@ namespace WhatsOnMyServer2
         List<string> selectedExtensions;
         List<string> driveList;
         bool stop;
+        Thread searchThread;
         FilesRead filesRead;
         BuildingReport br;
         
@@ -101,8 +102,8 @@ namespace WhatsOnMyServer2
         }
 
         /// <summary>
-        /// Presets are added in order, then custom extensions. Entries are not deduplicated, and
-        /// duplicates multiply the matches in ParseDirectory.
+        /// Presets are added in order, then custom extensions. Entries are not deduplicated;
+        /// ParseDirectory stops at a file's first match, so a duplicate counts it once.
         /// </summary>
         private List<string> BuildSelectedList()
         {
@@ -420,10 +421,9 @@ namespace WhatsOnMyServer2
                         {
                             string extension = file.Substring(i + 1);
 
-                            // No break after a match. An extension listed twice in
-                            // selectedExtensions adds the same file twice and counts it twice.
-                            // MNG, PSF, RM, RAW and WMA are listed more than once in the presets,
-                            // as is anything repeated in the text box.
+                            // The first match ends the loop. MNG, PSF, RM, RAW and WMA are
+                            // listed more than once in the presets, as is anything repeated in
+                            // the text box, and such a file is still added and counted once.
                             foreach (string ext in selectedExtensions)
                             {
                                 // The comparison ignores case, so the mixed case in the preset
@@ -431,6 +431,7 @@ namespace WhatsOnMyServer2
                                 if (extension.ToLower() == ext.ToLower())
                                 {
                                     matches.Add(file);
+                                    break;
                                 }
                             }
                         }
@@ -552,7 +553,12 @@ namespace WhatsOnMyServer2
         {
             // A fresh FilesRead is created for each run so the HTML report only holds files from
             // this search. It is created before validation, so a search rejected for having no
-            // input still clears the previous report data.
+            // input still clears the previous report data. A stopped walk is first let unwind, as
+            // it no longer calls the UI, so that it sees stop and adds nothing to this search.
+            if (searchThread != null)
+            {
+                searchThread.Join();
+            }
             filesRead = new FilesRead();
             stop = false;
             // Build a list of all the extensions to search on.
@@ -576,6 +582,7 @@ namespace WhatsOnMyServer2
             Thread thread = new Thread(threadStart);
             // The thread is not marked as a background thread. Closing the form only sets stop,
             // and the process lasts until the walk unwinds.
+            searchThread = thread;
             thread.Start();
             btnRunSearch.Enabled = false;
             button1.Enabled = true;
@@ -637,8 +644,9 @@ namespace WhatsOnMyServer2
             {
                 counter++;
                 // br is assigned by the progress thread, which is started just before this method
-                // runs. It can still be null for the first rows, and those rows send no progress.
-                if (br != null)
+                // runs. It can still be null, or not yet shown, for the first rows, and those rows
+                // send no progress.
+                if (br != null && br.IsHandleCreated)
                 {
                     // br belongs to the progress thread, so its Invoke runs SetProgress on that
                     // thread's message loop, which ShowProgressDialog pumps with DoEvents.
@@ -648,19 +656,19 @@ namespace WhatsOnMyServer2
                 {
                     lastExtension = row["Extension"].ToString();
                     htmlContentData.Append("<br><a name = '");
-                    htmlContentData.Append(lastExtension);
+                    htmlContentData.Append(WebUtility.HtmlEncode(lastExtension));
                     htmlContentData.Append("'><b>");
-                    htmlContentData.Append(lastExtension);
+                    htmlContentData.Append(WebUtility.HtmlEncode(lastExtension));
                     htmlContentData.Append("</b></a><br><br>\n");
 
                     htmlHeader.Append("<a href = '#");
-                    htmlHeader.Append(lastExtension);
+                    htmlHeader.Append(WebUtility.HtmlEncode(lastExtension));
                     htmlHeader.Append("'>"); 
-                    htmlHeader.Append(lastExtension);
+                    htmlHeader.Append(WebUtility.HtmlEncode(lastExtension));
                     htmlHeader.Append("</a> |\n");
                 }
-                // File names are written as raw text without HTML encoding.
-                htmlContentData.Append(row["Filename"].ToString());
+                // File names are HTML-encoded, as other users may put markup characters in them.
+                htmlContentData.Append(WebUtility.HtmlEncode(row["Filename"].ToString()));
                 htmlContentData.Append("<br>\n");                
 
             }
@@ -681,6 +689,8 @@ namespace WhatsOnMyServer2
             string tempPath = Path.GetTempPath() + reportGuid.ToString() + ".htm";
 
             report_done = false;
+            // The last report's window has no thread left to run SetProgress.
+            br = null;
             ThreadStart threadStart = new ThreadStart(ShowProgressDialog);
             Thread thread = new Thread(threadStart);
             thread.Start();
@@ -688,12 +698,19 @@ namespace WhatsOnMyServer2
 
             // Report generation runs on the UI thread, and the main form does not respond until it
             // finishes. The progress window stays live only because it has its own thread.
-            StreamWriter sw = new StreamWriter(tempPath);
-            sw.WriteLine(GetHTMLOutput());
-            sw.Close();
-            // This flag ends the loop in ShowProgressDialog. The loop also ends the progress
-            // thread, and with it the window that the thread created.
-            report_done = true;
+            try
+            {
+                using (StreamWriter sw = new StreamWriter(tempPath))
+                {
+                    sw.WriteLine(GetHTMLOutput());
+                }
+            }
+            finally
+            {
+                // This flag ends the loop in ShowProgressDialog, also when the report failed. The
+                // loop also ends the progress thread, and with it the window that the thread created.
+                report_done = true;
+            }
 
             // Opens the .htm file with its shell-associated program, usually the default browser.
             Process.Start(tempPath);

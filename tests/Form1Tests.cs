@@ -91,9 +91,11 @@ namespace WhatsOnMyServer2.Tests
             Get<Button>("btnRunSearch").PerformClick();
         }
 
-        void SearchToEnd(string extensions)
+        void SearchToEnd(string extensions) { SearchToEnd(folder, extensions); }
+
+        void SearchToEnd(string drive, string extensions)
         {
-            Search(folder, extensions);
+            Search(drive, extensions);
             WaitFor(() => boxes.Contains("Search Completed!") && Get<Button>("btnRunSearch").Enabled);
         }
 
@@ -166,6 +168,30 @@ namespace WhatsOnMyServer2.Tests
         }
 
         [Fact]
+        public void RunSearchAfterStopTakesNothingFromTheStoppedWalk()
+        {
+            // Long extensions held against every preset keep the stopped walk matching one folder's
+            // files for about a second, while the next search runs.
+            NewFile("slow/a.txt");
+            for (int i = 0; i < 2000; i++) NewFile("slow/" + i + "." + new string('x', 240));
+            foreach (string preset in new[] { "checkMusic", "checkImages", "checkVideo", "checkDocuments" })
+            {
+                Get<CheckBox>(preset).Checked = true;
+            }
+            string fast = Path.GetDirectoryName(NewFile("fast/a.txt"));
+            Search(Path.Combine(folder, "slow"), "");
+            WaitFor(() => Get<ToolStripStatusLabel>("toolStripStatusLabel1").Text.EndsWith("slow"));
+            Thread.Sleep(100);
+            Get<Button>("button1").PerformClick();
+            Get<ListBox>("checkDrives").ClearSelected();
+            SearchToEnd(fast, "");
+            Pump(() => false, 2);
+
+            Assert.Equal(new[] { "txt 1" }, Rows());
+            Assert.Equal(new[] { "Report stopped while in process.", "Search Completed!" }, boxes);
+        }
+
+        [Fact]
         public void SortByCountIsNumericAndFileTypeIsText()
         {
             // Mono's grid sorts by itself and never raises SortCompare: the test raises it as
@@ -198,6 +224,10 @@ namespace WhatsOnMyServer2.Tests
             AssertInOrder(report, "<a href = '#doc'>", "<a href = '#txt'>", "<hr>", "<a name = 'doc'>", c, "<a name = 'txt'>", a, b);
             BuildingReport br = Get<BuildingReport>("br");
             Assert.Equal(100, ((ProgressBar)Field(br, typeof(BuildingReport), "progressBar1")).Value);
+
+            // A second report does not wait on the first one's window, whose thread has ended.
+            Assert.Throws<Win32Exception>(() => Get<Button>("btnResults").PerformClick());
+            Assert.Equal(2, Directory.GetFiles(Path.GetTempPath(), "*.htm").Except(before).Count());
         }
 
         [Fact]
@@ -237,12 +267,12 @@ namespace WhatsOnMyServer2.Tests
         }
 
         [Fact]
-        public void SelectedExtensionsTakePresetsInOrderThenTypedWordsAndRepeatsCountTwice()
+        public void SelectedExtensionsTakePresetsInOrderThenTypedWordsAndRepeatsCountOnce()
         {
             NewFile("a.txt");
             SearchToEnd("txt TXT");
-            Assert.Equal(new[] { "txt 2" }, Rows());
-            Assert.Equal(2, Get<FilesRead>("filesRead").Tables["Files"].Rows.Count);
+            Assert.Equal(new[] { "txt 1" }, Rows());
+            Assert.Equal(1, Get<FilesRead>("filesRead").Tables["Files"].Rows.Count);
 
             Get<CheckBox>("checkImages").Checked = true;
             Get<CheckBox>("checkDocuments").Checked = true;
