@@ -351,7 +351,7 @@ namespace WhatsOnMyServer2
 
         private List<string> BuildDriveList()
         {
-            List<string> drives = new List<string>();;
+            List<string> drives = new List<string>();
             // SelectedIndices is read, not any check state, because checkDrives is a multi-select
             // ListBox. Each entry is the drive's root directory text, for example "C:\".
             foreach(int index in checkDrives.SelectedIndices)
