@@ -650,7 +650,7 @@ namespace WhatsOnMyServer2
                 {
                     // br belongs to the progress thread, so its Invoke runs SetProgress on that
                     // thread's message loop, which ShowProgressDialog pumps with DoEvents.
-                    br.Invoke(new UpdateProgress(br.SetProgress), new Object[] { (Int32)((float)counter / (float)dataView.Count * 100) });
+                    br.Invoke(new UpdateProgress(br.SetProgress), new Object[] { (Int32)((float)counter / dataView.Count * 100) });
                 }                    
                 if (row["Extension"].ToString() != lastExtension)
                 {
