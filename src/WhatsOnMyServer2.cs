@@ -579,11 +579,10 @@ namespace WhatsOnMyServer2
             dataGridView1.Rows.Clear();
 
             ThreadStart threadStart = new ThreadStart(RunSearch);
-            Thread thread = new Thread(threadStart);
+            searchThread = new Thread(threadStart);
             // The thread is not marked as a background thread. Closing the form only sets stop,
             // and the process lasts until the walk unwinds.
-            searchThread = thread;
-            thread.Start();
+            searchThread.Start();
             btnRunSearch.Enabled = false;
             button1.Enabled = true;
             btnSave.Enabled = false;
